@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using IOModule;
 using Utility;
@@ -163,7 +162,7 @@ namespace LANNOTRA
             HashSet<string> names = new HashSet<string>(lines.Select(l => l.Split('=')[0]));
             foreach (Control c in Captions(controls))
                 if (names.Add(c.Name)) lines.Add(c.Name + "=" + c.Text);
-            File.WriteAllLines(file, lines, Encoding.UTF8);
+            File.WriteAllLines(file, lines);
         }
 
         public void LoadUILanguage(Control.ControlCollection controls)

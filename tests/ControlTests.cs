@@ -87,9 +87,9 @@ namespace LANNOTRA.Tests
                 Label status = Find<Label>(form, "lbWDTStatus");
                 WDTCtrl wdt = (WDTCtrl)status.Parent;
                 Find<CheckBox>(form, "ckWDTEnable").Checked = true;
-                Find<NumericUpDown>(form, "nudWDTTimeout").Value = 1;
+                Find<NumericUpDown>(form, "nudWDTTimeout").Value = 3;
                 Click(form, "btnWDTSet");
-                Thread.Sleep(300);
+                Thread.Sleep(600);
                 wdt.UpdateWDT();
                 Assert.Equal("Host watchdog timed out", status.Text);
                 Assert.Equal(new[] { 4 }, Grades(() => Click(form, "ckDO0")));
