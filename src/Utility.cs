@@ -20,9 +20,10 @@ namespace LANNOTRA
             return (uint)Environment.TickCount;
         }
 
+        /// <summary>Invariant culture; empty text (a field the module leaves empty) gives 0.</summary>
         public static float Str2Float(string s)
         {
-            return float.Parse(s, CultureInfo.InvariantCulture);
+            return s.Length == 0 ? 0f : float.Parse(s, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

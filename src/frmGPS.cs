@@ -14,7 +14,7 @@ namespace LANNOTRA
         private ConfigCtrl ioConfig;
         private DOCtrl doCtl;
         private iniComment iniCtrl;  
-        private static CIO gIO;
+        private CIO gIO;
         uint T = 0;
         private System.Windows.Forms.TabControl tabGPS;
         private System.Windows.Forms.TabPage tbConfiguration;
@@ -128,7 +128,7 @@ namespace LANNOTRA
 
                 sellaviaUrl = "http://maps.google.com/maps?f=q&hl=zh-TW&geocode=&time=&date=&ttype=&q=" + 24.862031.ToString() + "%2C" + 121.01610000000001.ToString();
                 // iniCtrl exists only in this branch. Code that uses it must meet the same
-                // conditions; LoadVer and btnSetting_Click check only isRemote.
+                // conditions, as LoadVer and btnSetting_Click do.
                 if ((gIO.isRemote || gIO.slotLocate >= 0) && !gIO.module.ru87K)
                 {
                     if (gIO.isRemote)
@@ -331,7 +331,7 @@ namespace LANNOTRA
             lstAbout.Items.Add(ioConfig.assemName + ".dll Version :" + ioConfig.assemVer);
             lstAbout.Items.Add(wdt.assemName + ".dll Version :" + wdt.assemVer);
             lstAbout.Items.Add(doCtl.assemName + ".dll Version :" + doCtl.assemVer);
-            if (gIO.isRemote) lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
+            if (gIO.isRemote && !gIO.module.ru87K) lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
         }
         private void btnExit_Click(object sender, System.EventArgs e)
         {
@@ -504,14 +504,13 @@ namespace LANNOTRA
         /// Converts an NMEA "dddmm.mmmm" or "ddmm.mmmm" value to decimal degrees. Everything more
         /// than two characters before the dot is taken as whole degrees, and the rest as minutes.
         /// Example: "12130.5000" has its dot at position 5, so sDeg is "121" and the minutes are
-        /// "30.5000". 30.5 / 60 = 0.508333, so the result is "121.508333". The input needs a dot
-        /// with at least three characters before it. Otherwise index - 3 is negative and Substring
-        /// throws ArgumentOutOfRangeException.
+        /// "30.5000". 30.5 / 60 = 0.508333, so the result is "121.508333". A value without a dot is
+        /// read as if it ended in one, so an empty value (no fix) gives "0".
         /// </summary>
         string convStr(string gps)
         {
             float fDeg = 0f;          
-            int index = 0;
+            int index = gps.Length + 1;
 
             int loop = 0 ;
             while (loop < gps.Length)
@@ -527,7 +526,7 @@ namespace LANNOTRA
             }
 
             // Null input throws at gps.Length above, before this line is reached.
-            string sDeg = gps.Substring(0, index - 3);
+            string sDeg = gps.Substring(0, Math.Max(index - 3, 0));
 
             string stripStr = gps.Substring(sDeg.Length);
 
@@ -616,9 +615,10 @@ namespace LANNOTRA
                 {
                     RunMonitor();
                 }
-                catch (Exception)
+                catch (Exception er)
                 {
                     runFlag = false;
+                    EventCenter.Raise(er.Message, "Exception at RunMonitor");
                 }
             }
         }
@@ -633,7 +633,7 @@ namespace LANNOTRA
             {
                 byte userSet = 0x40;
                 short ret = 0;
-                if (gIO.isRemote) iniCtrl.ToRemote();
+                if (gIO.isRemote && !gIO.module.ru87K) iniCtrl.ToRemote();
                 else
                 {
                     // A nonzero result from the module update stops polling and closes the form.
@@ -715,11 +715,11 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Fires on every key press, so the map navigates while the address is still being typed.
+        /// The map navigates to the typed address when Enter is pressed.
         /// </summary>
         private void txtURL_KeyDown(object sender, KeyEventArgs e)
         {
-            Navigate(this.txtURL.Text);
+            if (e.KeyCode == Keys.Enter) Navigate(this.txtURL.Text);
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -746,6 +746,8 @@ namespace LANNOTRA
                 {
                     components.Dispose();
                 }
+                foreach (WebBrowser wb in new WebBrowser[] { webBrowser1, webBrowser2, webBrowser3, webBrowser4, webBrowser5 })
+                    wb.Dispose();
             }
 			base.Dispose( disposing );
 		}

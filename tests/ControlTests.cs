@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using GpsDevice;
 using IOModule;
+using Utility;
 using Xunit;
 using static LANNOTRA.Tests.Harness;
 
@@ -116,6 +118,24 @@ namespace LANNOTRA.Tests
             string[] ini = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GPS-IO_01.ini"));
             Assert.Contains("Baud=07", ini);
             Assert.Contains("Comment=roof unit", ini);
+        }
+
+        [Fact]
+        public void An_87K_module_in_remote_mode_opens_and_writes_its_configuration_to_the_module()
+        {
+            CIO io = Link(new Device());
+            io.isRemote = true;
+            io.module.ru87K = true;
+            List<string> errors = new List<string>();
+            EventCenter.ExceptionHandler record = (source, message) => errors.Add(message + ": " + source);
+            EventCenter.ExceptionEvent += record;
+            try
+            {
+                using (frmGPS form = Open(io))
+                    Assert.Equal(new[] { 1 }, Grades(() => Click(form, "btnSetting")));
+            }
+            finally { EventCenter.ExceptionEvent -= record; }
+            Assert.Empty(errors);
         }
     }
 }

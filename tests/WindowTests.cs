@@ -16,11 +16,12 @@ namespace LANNOTRA.Tests
     public class GpsTests
     {
         [Theory]
-        [InlineData("2451.7219,N,12100.9660,E", 8, "24.86203", "121.0161")]
-        [InlineData("3351.0000,S,15112.6000,W", 3, "-33.85", "-151.21")]
-        public void ReadGPS_shows_the_position_the_map_url_and_a_bar_per_satellite(string position, int sats, string lat, string lng)
+        [InlineData("2451.7219,N,12100.9660,E", 1, 8, "24.86203", "121.0161", "GPS SPS Mode ,fix valid")]
+        [InlineData("3351.0000,S,15112.6000,W", 1, 3, "-33.85", "-151.21", "GPS SPS Mode ,fix valid")]
+        [InlineData(",,,", 0, 0, "-0", "-0", "No fix invalid")]
+        public void ReadGPS_shows_the_position_the_map_url_and_a_bar_per_satellite(string position, int fix, int sats, string lat, string lng, string fixText)
         {
-            Device device = new Device { Position = position.Split(','), Satellites = sats };
+            Device device = new Device { Position = position.Split(','), Fix = fix, Satellites = sats };
             using (frmGPS form = Open(Link(device)))
             {
                 Assert.Equal("GPS-IO Firmware[0210]", form.Text);
@@ -29,9 +30,20 @@ namespace LANNOTRA.Tests
                 Assert.Equal(lat, Find<TextBox>(form, "txtGLatitude").Text);
                 Assert.Equal(lng, Find<TextBox>(form, "txtGLongitude").Text);
                 Assert.EndsWith("&q=" + lat + "%2C" + lng, Find<TextBox>(form, "txtURL").Text);
-                Assert.Equal("GPS SPS Mode ,fix valid", Find<TextBox>(form, "txtPosition").Text);
+                Assert.Equal(fixText, Find<TextBox>(form, "txtPosition").Text);
                 Find<TabControl>(form, "tabGPS").SelectedTab = Find<TabPage>(form, "tbGoogle");
                 Assert.Equal(sats, Find<Panel>(form, "pSignal").Controls.Cast<Control>().Count(bar => bar.Visible));
+            }
+        }
+
+        [Fact]
+        public void Two_windows_open_at_once_each_read_their_own_module()
+        {
+            using (frmGPS first = Open(Link(new Device())))
+            using (frmGPS second = Open(Link(new Device { Position = new[] { "3351.0000", "S", "15112.6000", "W" } })))
+            {
+                Run(first, "ReadGPS");
+                Assert.Equal("[N]2451.7219", Find<TextBox>(first, "txtLatitude").Text);
             }
         }
 
