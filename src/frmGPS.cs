@@ -15,7 +15,7 @@ namespace LANNOTRA
         private DOCtrl doCtl;
         private iniComment iniCtrl;  
         private CIO gIO;
-        uint T = 0;
+        uint navigateTicks = 0;
         private System.Windows.Forms.TabControl tabGPS;
         private System.Windows.Forms.TabPage tbConfiguration;
         private System.Windows.Forms.TabPage tbGPS;
@@ -89,7 +89,7 @@ namespace LANNOTRA
         byte useFF = 0;
 
         bool reflash = false;
-        string sellaviaUrl = string.Empty;
+        string mapUrl = string.Empty;
 
         long gpsUpdateTime=0;
 		System.ComponentModel.IContainer components = null;
@@ -126,7 +126,7 @@ namespace LANNOTRA
 
                 ConfigID();
 
-                sellaviaUrl = "http://maps.google.com/maps?f=q&hl=zh-TW&geocode=&time=&date=&ttype=&q=" + 24.862031.ToString() + "%2C" + 121.01610000000001.ToString();
+                mapUrl = "http://maps.google.com/maps?f=q&hl=zh-TW&geocode=&time=&date=&ttype=&q=" + 24.862031.ToString() + "%2C" + 121.01610000000001.ToString();
                 // iniCtrl exists only in this branch. Code that uses it must meet the same
                 // conditions, as LoadVer and btnSetting_Click do.
                 if ((gIO.isRemote || gIO.slotLocate >= 0) && !gIO.module.ru87K)
@@ -470,17 +470,17 @@ namespace LANNOTRA
                     }
                     txtSettiles.Text = cnt.ToString();
                     txtURL.Text= url;
-                    sellaviaUrl = url;
+                    mapUrl = url;
                     // The map page is reloaded at most once every 20000 units of Utility.Ticks.
-                    // The text fields still update on every loop pass. T is first set in
-                    // frmGPS_Load, so the first reload waits a full interval after the initial
+                    // The text fields still update on every loop pass. navigateTicks is first set
+                    // in frmGPS_Load, so the first reload waits a full interval after the initial
                     // navigation.
-                    if (Utility.Ticks() - T >= 20000)
+                    if (Utility.Ticks() - navigateTicks >= 20000)
                     {
                        
 
                         Navigate(txtURL.Text);
-                        T = Utility.Ticks();    
+                        navigateTicks = Utility.Ticks();    
                     } 
 
                 }
@@ -564,10 +564,10 @@ namespace LANNOTRA
 
                 tabGPS.SelectedIndex = 0;
 
-                // T is set just before the first navigation so ReadGPS does not reload the map
-                // right away.
-                this.T = Utility.Ticks();
-                Navigate(this.sellaviaUrl);
+                // navigateTicks is set just before the first navigation so ReadGPS does not reload
+                // the map right away.
+                this.navigateTicks = Utility.Ticks();
+                Navigate(this.mapUrl);
             }
             catch (Exception er)
             {
