@@ -199,16 +199,13 @@ namespace LANNOTRA
 
 
                 ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
-                // Tab indices 0, 3 and 4 follow the designer order: Configuration, GPS, Google
-                // Map, DO, WDT, Event Log, About. The Event Log tab is removed only after these
-                // adds, so the indices still hold here.
-                tabGPS.TabPages[0].Controls.Add(ioConfig);
+                tbConfiguration.Controls.Add(ioConfig);
 
                
                 // Builds 20 signal bars of rising height. Bar i is 2 + i pixels tall with its top
                 // at 22 - i, so every bar ends at y = 24. For example, bar 0 spans 22 to 24 and
                 // bar 19 spans 3 to 24. Bars are spaced 7 pixels apart and 5 pixels wide.
-                for (int i = 0; i < 20; i++)
+                for (int i = 0; i < lbSignal.Length; i++)
                 {
                     lbSignal[i] = new Label();
                     lbSignal[i].Size = new System.Drawing.Size(5, 2 + i);
@@ -220,10 +217,10 @@ namespace LANNOTRA
                 }
                 
                 doCtl = new DOCtrl(gIO, OfflineFlag);
-                tabGPS.TabPages[3].Controls.Add(doCtl);
+                tbDO.Controls.Add(doCtl);
                 doCtl.Width = doCtl.Width + 250;
                 wdt = new WDTCtrl(gIO, OfflineFlag);
-                tabGPS.TabPages[4].Controls.Add(wdt);
+                tbWDT.Controls.Add(wdt);
                 // Outside debug mode the Event Log tab is removed, searched for by name rather
                 // than by a fixed index.
                 if (gIO.ifDebug == 0)
@@ -461,7 +458,7 @@ namespace LANNOTRA
                     txtPosition.Text = evMsg[Convert.ToInt16(posInd)];
                     // Shows one bar per detected satellite, capped at the 20 bars built in
                     // ConfigID. A count of 0 or less hides them all.
-                    for (int i = 0; i < 20; i++)
+                    for (int i = 0; i < lbSignal.Length; i++)
                     {
                         if(i < cnt)
                             lbSignal[i].Visible = true;
