@@ -169,7 +169,7 @@ namespace LANNOTRA
         /// <param name="protocol"></param>
         void OnProtocolChanged(int protocol)
         {
-            if ((gIO.isRemote))
+            if (gIO.isRemote)
             {
               
             }
@@ -678,9 +678,8 @@ namespace LANNOTRA
 
         private void btnUpdateDate_Click(object sender, EventArgs e)
         {
-            short ret = 0;
             CmdDebug cmd = new CmdDebug("Update GPS Date");
-            ret = Protocol.UpdateGPSDate(gIO, ref cmd);
+            Protocol.UpdateGPSDate(gIO, ref cmd);
         }
 
 
